@@ -13,7 +13,7 @@ namespace Asphalt_Jungle
         private Vector2 backgroundTexturePosition=Vector2.Zero;
         private Texture2D backgroundTexture;
 
-        AHP_XNA_TTF textWriter;
+        ALTANIA_XNA_TTF textWriter;
 
         private Game myGame;
         
@@ -30,7 +30,7 @@ namespace Asphalt_Jungle
 
             this.myGame = g;
 
-            textWriter = new AHP_XNA_TTF();
+            textWriter = new ALTANIA_XNA_TTF();
             textWriter.Initialize(myGame, "Font1");
 
 

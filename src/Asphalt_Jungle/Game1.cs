@@ -163,7 +163,7 @@ namespace Asphalt_Jungle
         protected override void LoadContent()
         {
             spriteBatch = new SpriteBatch(GraphicsDevice);
-            this.openingTexture = Content.Load<Texture2D>("Graphics/opening");
+            this.openingTexture = Content.Load<Texture2D>("graphics/opening");
         }
 
         protected override void UnloadContent()
@@ -428,7 +428,7 @@ namespace Asphalt_Jungle
                                 // Back returns to the opening screen only from the main menu, and
                                 // only when no highscore name is pending.
                                 if (this.highscoreTestRequested == false &&
-                                    this.menu.getMenuType() == Menu.MenuType.MAIN_MENU)
+                                    this.menu.getMenuType() == Menu.MenuType.START_CAREER)
                                 {
                                     this.openingMenu = true;
                                     menu.setActive(false);

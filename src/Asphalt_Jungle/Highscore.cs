@@ -22,7 +22,7 @@ namespace Asphalt_Jungle
         private const int HIGSCORE_NR_OF_TOP_PLAYERS = 10;
 
         // Text Writer
-        private AHP_XNA_TTF textWriter;
+        private ALTANIA_XNA_TTF textWriter;
 
         private static string containerName = "Asphalt Jungle Highscores";
         private static String highscoreFilename = "AsphaltJungleHighscores.sav";
@@ -119,7 +119,7 @@ namespace Asphalt_Jungle
 
 
             // Init the TTF
-            textWriter = new AHP_XNA_TTF();
+            textWriter = new ALTANIA_XNA_TTF();
             textWriter.Initialize(myGame, "Font1");
 
 

@@ -512,7 +512,7 @@ namespace Asphalt_Jungle
                     (GamePad.GetCapabilities(index).GamePadType != GamePadType.Unknown) &&
                     (GamePad.GetCapabilities(index).GamePadType != GamePadType.ArcadeStick) &&
                     (GamePad.GetCapabilities(index).GamePadType != GamePadType.FlightStick) &&
-                    (GamePad.GetCapabilities(index).GamePadType != GamePadType.WheelController))
+                    (GamePad.GetCapabilities(index).GamePadType != GamePadType.Wheel))
 
                     return false;
 

@@ -61,13 +61,13 @@ namespace Asphalt_Jungle
         SettingsData settings; // Struct
 
         // Text Writer
-        AHP_XNA_TTF textWriter;
+        ALTANIA_XNA_TTF textWriter;
 
         //the game prarent
         Game myGame;
 
         // The Medals
-        public AHP_Medals medals;
+        public ALTANIA_Medals medals;
 
         // for what controller
         private PlayerIndex controllingPlayer;
@@ -104,7 +104,7 @@ namespace Asphalt_Jungle
             this.initialized = true;
             
             // Init the TTF
-            textWriter = new AHP_XNA_TTF();
+            textWriter = new ALTANIA_XNA_TTF();
             textWriter.Initialize(g, "Font1");
 
             myGame = g;
@@ -114,7 +114,7 @@ namespace Asphalt_Jungle
             load(filename);
 
             // Medals
-            medals = new AHP_Medals();
+            medals = new ALTANIA_Medals();
             medals.Initialize(g);
 
 

@@ -60,7 +60,7 @@ namespace GalteNix
             textWriter.Initialize(myGame, "Font1");
             textWriter.addFont("xboxControllerSpriteFont");
 
-            background = myGame.Content.Load<Texture2D>("graphics/otherGames/otherBackground");
+            background = myGame.Content.Load<Texture2D>("graphics/OtherGames/otherBackground");
             otherGamesPointer = myGame.Content.Load<Texture2D>("graphics/OtherGames/otherGamesPointer");
             // The load order must follow OtherGamesNumerator, because Draw indexes this list by
             // the enum value.
