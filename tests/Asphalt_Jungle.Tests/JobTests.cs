@@ -360,7 +360,20 @@ namespace Asphalt_Jungle.Tests
             d.Tap(Button.A);
             Assert.Equal(Menu.MenuType.MEDALS, d.Menu.getMenuType());
             Assert.True(Get<bool>(d.Settings.medals, "showMedalMenu"));
-            d.Screenshot();
+
+            // Once the badge's pop-up has gone, the trial's notice stands in its place.
+            d.Frames(240);
+            int popup = 120 * 800 + 630;
+            Color trialNotice = d.Screenshot()[popup];
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                Assert.NotEqual(trialNotice, d.Screenshot()[popup]);
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+            }
             d.Tap(Button.B);
             Assert.False(Get<bool>(d.Settings.medals, "showMedalMenu"));
         }
