@@ -681,6 +681,10 @@ namespace Asphalt_Jungle
                             this.textWriter.setColor(Color.White);
                             this.textWriter.WriteText(575, 200, 0.5f, "(", spriteBatch, 2);
                             this.textWriter.WriteText(575, 480, 0.5f, "#", spriteBatch, 2);
+                            if (this.showNotAllowedToBuyWindowBool == true)
+                            {
+                                this.menu.showNotAllowedToBuyWindow(spriteBatch);
+                            }
                         }
                         this.settings.Draw(spriteBatch);
                     }

@@ -439,12 +439,14 @@ namespace Asphalt_Jungle.Tests
             d.Frames(2);
             Assert.True(d.Level.isEndOfTrialMode());
             Assert.True(d.Level.getPause());
-            d.Screenshot();
+            Color[] endOfTrial = d.Screenshot();
 
             d.Tap(Button.Y);
             Assert.True(Get<bool>(d.Game, "showNotAllowedToBuyWindowBool"));
+            Assert.NotEqual(endOfTrial, d.Screenshot());
             d.Tap(Button.B);
             Assert.False(Get<bool>(d.Game, "showNotAllowedToBuyWindowBool"));
+            Assert.Equal(endOfTrial, d.Screenshot());
             d.Tap(Button.Back);
             Assert.True(d.Menu.getActive());
             Assert.Equal(Menu.MenuType.HIGHSCORES_MENU, d.Menu.getMenuType());
