@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
@@ -198,8 +199,12 @@ namespace Asphalt_Jungle.Tests
             throw new MissingFieldException(owner.GetType().Name, name);
         }
 
+        /// <summary>
+        /// A test may play the full version; the next one starts in the trial again.
+        /// </summary>
         public void Dispose()
         {
+            Guide.SimulateTrialMode = true;
             Game.Dispose();
             if (ownHome) Directory.Delete(Home, true);
         }

@@ -63,16 +63,9 @@ namespace Asphalt_Jungle.Tests
             Assert.Equal(Menu.MenuType.BUY_FULL_VERSION_MENU, Get<Menu.MenuType>(d.Menu, "activeMenuType"));
 
             Guide.SimulateTrialMode = false;
-            try
-            {
-                d.Tap(Button.Down);
-                d.Tap(Button.Up);
-                Assert.Equal(Menu.MenuType.OPTIONS, Get<Menu.MenuType>(d.Menu, "activeMenuType"));
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
-            }
+            d.Tap(Button.Down);
+            d.Tap(Button.Up);
+            Assert.Equal(Menu.MenuType.OPTIONS, Get<Menu.MenuType>(d.Menu, "activeMenuType"));
         }
 
         [Fact]
@@ -174,17 +167,10 @@ namespace Asphalt_Jungle.Tests
             Assert.Equal(1250, d.Board.getPoints());
 
             Guide.SimulateTrialMode = false;
-            try
-            {
-                float speed = d.Car.getSpeed();
-                d.CompleteLevel();
-                Assert.Equal(3, d.Level.getNrOfPlayedLevels());
-                Assert.True(d.Car.getSpeed() > speed);
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
-            }
+            float speed = d.Car.getSpeed();
+            d.CompleteLevel();
+            Assert.Equal(3, d.Level.getNrOfPlayedLevels());
+            Assert.True(d.Car.getSpeed() > speed);
         }
 
         [Fact]
@@ -330,31 +316,25 @@ namespace Asphalt_Jungle.Tests
         {
             using GameDriver d = new GameDriver();
             Guide.SimulateTrialMode = false;
-            try
-            {
-                d.StartNewGame();
-                // The car turns left with its start field and crosses three plus bonuses.
-                d.Tap(Button.A);
-                d.Lay(24, Field.FieldType.ARROW_CROSSING, Field.FieldRotation.TOP, Field.BonusTypes.PLUS_100);
-                d.Lay(23, Field.FieldType.ARROW_CROSSING, Field.FieldRotation.TOP, Field.BonusTypes.PLUS_100);
-                d.Lay(22, Field.FieldType.ARROW_CROSSING, Field.FieldRotation.TOP, Field.BonusTypes.PLUS_100);
-                d.Lay(21, Field.FieldType.DECO_FOUNTAIN, Field.FieldRotation.TOP);
-                d.Frames(800);
-                Assert.True(d.Settings.medals.hasEarned(1));
-                Assert.Equal(1, Get<int>(d.Settings.medals, "medalEarnedNr"));
-                d.Screenshot();
+            d.StartNewGame();
+            // The car turns left with its start field and crosses three plus bonuses.
+            d.Tap(Button.A);
+            d.Lay(24, Field.FieldType.ARROW_CROSSING, Field.FieldRotation.TOP, Field.BonusTypes.PLUS_100);
+            d.Lay(23, Field.FieldType.ARROW_CROSSING, Field.FieldRotation.TOP, Field.BonusTypes.PLUS_100);
+            d.Lay(22, Field.FieldType.ARROW_CROSSING, Field.FieldRotation.TOP, Field.BonusTypes.PLUS_100);
+            d.Lay(21, Field.FieldType.DECO_FOUNTAIN, Field.FieldRotation.TOP);
+            d.Frames(800);
+            Assert.True(d.Settings.medals.hasEarned(1));
+            Assert.Equal(1, Get<int>(d.Settings.medals, "medalEarnedNr"));
+            d.Screenshot();
 
-                d.Tap(Button.Start);
-                d.Frames(2);
-                string saved = File.ReadAllText(d.SavedFile("Asphalt Jungle Settings", "AsphaltJungleSettings.sav"));
-                Assert.Contains("<medal_Bonus_Hunter>true</medal_Bonus_Hunter>", saved);
-                Assert.Contains("<medal_Bad_Day>false</medal_Bad_Day>", saved);
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
-            }
+            d.Tap(Button.Start);
+            d.Frames(2);
+            string saved = File.ReadAllText(d.SavedFile("Asphalt Jungle Settings", "AsphaltJungleSettings.sav"));
+            Assert.Contains("<medal_Bonus_Hunter>true</medal_Bonus_Hunter>", saved);
+            Assert.Contains("<medal_Bad_Day>false</medal_Bad_Day>", saved);
 
+            Guide.SimulateTrialMode = true;
             d.Tap(Button.B);
             d.Tap(Button.Down, 5);
             d.Tap(Button.A);
@@ -366,14 +346,8 @@ namespace Asphalt_Jungle.Tests
             int popup = 120 * 800 + 630;
             Color trialNotice = d.Screenshot()[popup];
             Guide.SimulateTrialMode = false;
-            try
-            {
-                Assert.NotEqual(trialNotice, d.Screenshot()[popup]);
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
-            }
+            Assert.NotEqual(trialNotice, d.Screenshot()[popup]);
+            Guide.SimulateTrialMode = true;
             d.Tap(Button.B);
             Assert.False(Get<bool>(d.Settings.medals, "showMedalMenu"));
         }
@@ -467,17 +441,12 @@ namespace Asphalt_Jungle.Tests
                 Assert.True(Get<bool>(d.Game, "_shouldExit"));
             }
             Guide.SimulateTrialMode = false;
-            try
+            using (GameDriver d = new GameDriver())
             {
-                using GameDriver d = new GameDriver();
                 d.StartToMainMenu();
                 d.Tap(Button.Up);
                 d.Tap(Button.A);
                 Assert.True(Get<bool>(d.Game, "_shouldExit"));
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
             }
         }
 
