@@ -408,8 +408,8 @@ namespace Asphalt_Jungle
                                 }
                                 // The entry is stored only once the Guide has closed. While it is
                                 // still up, the returned name waits in newName and this check
-                                // repeats on later frames.
-                                if (Guide.IsVisible == false)
+                                // repeats on later frames. A failed dialog was stored above.
+                                if (Guide.IsVisible == false && this.highscoreTestRequested == true)
                                 {
                                     menu.testHighscore(newName, level.getScore(), level.getNrOfPlayedLevels(),
                                         (int)this.menu.getDifficultySettings());

@@ -423,7 +423,7 @@ namespace Asphalt_Jungle
 
 
                 // Create a new container for settings
-                StorageContainer container = device.OpenContainer(containerName);
+                using StorageContainer container = device.OpenContainer(containerName);
 
                 string settingsPath = Path.Combine(container.Path, highscoreFilename);
 
@@ -438,7 +438,7 @@ namespace Asphalt_Jungle
 
 
                 // Open the file
-                FileStream stream = File.Open(settingsPath, FileMode.Open, FileAccess.Read);
+                using FileStream stream = File.Open(settingsPath, FileMode.Open, FileAccess.Read);
 
                 // Read the data from the file
                 XmlSerializer serializer = new XmlSerializer(typeof(HighscoreList));
@@ -474,9 +474,9 @@ namespace Asphalt_Jungle
             }
 
 
-            // The save is done before the load in the same frame, so a load requested alongside
-            // reads the freshly written file.
-            if (HighscoreSaveRequested && result.IsCompleted)
+            // A save waits while a load is pending, so it never writes over a stored table that has
+            // not been read yet.
+            if (HighscoreSaveRequested && HighscoreLoadRequested == false && result.IsCompleted)
             {
                 if (device != null && device.IsConnected)
                 {
@@ -487,8 +487,8 @@ namespace Asphalt_Jungle
                     }
                     catch
                     {
-                        // A failing save or load keeps its flag set, so it is tried again every
-                        // frame while the device stays connected.
+                        // A failing save keeps its flag set, so it is tried again every frame
+                        // while the device stays connected.
                         HighscoreSaveRequested = true;
                     }
                 }
@@ -504,7 +504,10 @@ namespace Asphalt_Jungle
                     }
                     catch
                     {
-                        HighscoreLoadRequested = true;
+                        // An unreadable file leaves the defaults in the table and is not read
+                        // again until the next load is asked for.
+                        initallyFillHighscoreList();
+                        HighscoreLoadRequested = false;
                     }
                 }
 
@@ -521,12 +524,13 @@ namespace Asphalt_Jungle
             if (device.IsConnected == true)
             {
 
-                StorageContainer container = device.OpenContainer(containerName);
+                using StorageContainer container = device.OpenContainer(containerName);
 
                 string settingsPath = Path.Combine(container.Path, highscoreFilename);
 
-                // Open the file, creating it if necessary
-                FileStream stream = File.Open(settingsPath, FileMode.Create);
+                // The table is written to a new file first, which then replaces the saved one, so
+                // a failed write leaves the saved table as it was.
+                using FileStream stream = File.Open(settingsPath + ".tmp", FileMode.Create);
                 
                 
                 // The live list is put into the wrapper struct, because HighscoreList is what gets
@@ -539,6 +543,7 @@ namespace Asphalt_Jungle
 
                 // Close the file
                 stream.Close();
+                File.Move(settingsPath + ".tmp", settingsPath, true);
 
                 // Dispose the container, to commit changes
 

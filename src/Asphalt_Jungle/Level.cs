@@ -347,7 +347,7 @@ namespace Asphalt_Jungle
                     // the press that confirmed the menu or level does not also rotate a tile.
                     if (initiallyClicked == true)
                     {
-                        if (car.isCrashed() == false || fieldArray.getPoints() < levelGoal)
+                        if (car.isCrashed() == false || fieldArray.getPoints() >= levelGoal)
                         {
                             if (levelFinished == false)
                             {
@@ -675,6 +675,10 @@ namespace Asphalt_Jungle
 
         public void reset()
         {
+            // A new game starts on the first tier again, before the board is filled for it.
+            actualDifficultyLevel = 0;
+            setDifficultySettings(actualDifficultyLevel);
+
             // HARD and IMPOSSIBLE starts reset the field with true, and every other start with
             // false.
             if (difficultyLevels.getStartingDifficulty() == DifficultyLevels.DIFFICULTY.HARD || difficultyLevels.getStartingDifficulty() == DifficultyLevels.DIFFICULTY.IMPOSSIBLE)

@@ -137,6 +137,7 @@ namespace Asphalt_Jungle
             active = true;
 
             highscore = new Highscore();
+            keyboardHighscoreInput = new KeyboardHighscoreInput();
 
             credits = new Credits();
             credits.Initialize(myGame);
@@ -529,6 +530,8 @@ namespace Asphalt_Jungle
                 previousState[(int)i] = currentState[(int)i];
                 currentState[(int)i] = GamePad.GetState(i);
             }
+            previousKeyboardState = actualKeyboardState;
+            actualKeyboardState = Keyboard.GetState();
 
             // Any acceptable pad whose state changed takes over control, so the last pad to move
             // wins. Quickstart keeps its current player fixed while the game is being set up.

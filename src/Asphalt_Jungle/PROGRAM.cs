@@ -25,7 +25,7 @@ namespace Asphalt_Jungle
             // Writes to stderr.txt in the working directory and overwrites the previous report
             // each time.
             StreamWriter sw = new StreamWriter("stderr.txt");
-            sw.WriteLine("Whoops! Please contact the developers (support@gamestudio.example) with the following information:\n\n" + ex.Message + ex.StackTrace, "Fatal Error");
+            sw.WriteLine("{0}", "Whoops! Please contact the developers (support@gamestudio.example) with the following information:\n\n" + ex.Message + ex.StackTrace, "Fatal Error");
             sw.Close();
         }
     }

@@ -324,7 +324,7 @@ namespace Asphalt_Jungle
                 if (device.IsConnected == true)
                 {
                     // Create a new container for settings
-                    StorageContainer container = device.OpenContainer(containerName);
+                    using StorageContainer container = device.OpenContainer(containerName);
 
                     string settingsPath = Path.Combine(container.Path, filename);
 
@@ -338,7 +338,7 @@ namespace Asphalt_Jungle
                     }
 
                     // Open the file
-                    FileStream stream = File.Open(settingsPath, FileMode.Open, FileAccess.Read);
+                    using FileStream stream = File.Open(settingsPath, FileMode.Open, FileAccess.Read);
 
                     // Read the data from the file
                     XmlSerializer serializer = new XmlSerializer(typeof(SettingsData));
@@ -385,8 +385,9 @@ namespace Asphalt_Jungle
                 load(filename);
             }
 
-            // The save runs before the load, so a pending load reads what was just written.
-            if (saveRequested && result.IsCompleted)
+            // A save waits while a load is pending, so it never writes over stored settings that
+            // have not been read yet.
+            if (saveRequested && loadRequested == false && result.IsCompleted)
             {
                 if (device != null && device.IsConnected)
                 {
@@ -412,9 +413,10 @@ namespace Asphalt_Jungle
                     }
                     catch
                     {
-                        // The flag stays set on failure, so the load is tried again on every
-                        // frame.
-                        loadRequested = true;
+                        // An unreadable file leaves the defaults in the settings and is not read
+                        // again until the next load is asked for.
+                        initallyFillSettings();
+                        loadRequested = false;
                     }
                 }
             }
@@ -432,12 +434,12 @@ namespace Asphalt_Jungle
             if (device.IsConnected == true)
             {
 
-                StorageContainer container = device.OpenContainer(containerName);
+                using StorageContainer container = device.OpenContainer(containerName);
 
                 string settingsPath = Path.Combine(container.Path, filename);
 
                 // Open the file, creating it if necessary
-                FileStream stream = File.Open(settingsPath, FileMode.Create);
+                using FileStream stream = File.Open(settingsPath, FileMode.Create);
 
                 // Convert the object to XML data and put it in the stream
                 XmlSerializer serializer = new XmlSerializer(typeof(SettingsData));

@@ -77,6 +77,8 @@ namespace GalteNix
         {
             if (sampleMediaLibrary.Count > 0)
             {
+                // Disposed as the empty ones are below, before they are dropped.
+                foreach (MediaLibrary library in sampleMediaLibrary) library.Dispose();
                 sampleMediaLibrary.Clear();
                 nrOfAlbums.Clear();
                 nrOfSongs.Clear();

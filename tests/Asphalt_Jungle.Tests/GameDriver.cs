@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 // One MonoGame Game at a time per process.
@@ -98,6 +101,27 @@ namespace Asphalt_Jungle.Tests
                 Set(button, false);
                 Frames(10);
             }
+        }
+
+        /// <summary>
+        /// Holds the key as long as Tap holds a button, in the list of held keys that MonoGame's
+        /// keyboard reads.
+        /// </summary>
+        public void TapKey(Keys key)
+        {
+            List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            keys.Add(key);
+            Frames(7);
+            keys.Remove(key);
+            Frames(10);
+        }
+
+        /// <summary>
+        /// How many handles this process holds open on the file.
+        /// </summary>
+        public static int OpenHandles(string file)
+        {
+            return new DirectoryInfo("/proc/self/fd").GetFiles().Count(handle => handle.LinkTarget == file);
         }
 
         public void Axis(int axis, float value)

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 using static Asphalt_Jungle.Tests.GameDriver;
 
@@ -66,6 +67,12 @@ namespace Asphalt_Jungle.Tests
             d.Tap(Button.Down);
             d.Tap(Button.Up);
             Assert.Equal(Menu.MenuType.OPTIONS, Get<Menu.MenuType>(d.Menu, "activeMenuType"));
+
+            // On the keyboard, Enter opens and Escape returns.
+            d.TapKey(Keys.Enter);
+            Assert.Equal(Menu.MenuType.OPTIONS, d.Menu.getMenuType());
+            d.TapKey(Keys.Escape);
+            Assert.Equal(Menu.MenuType.START_CAREER, d.Menu.getMenuType());
         }
 
         [Fact]
@@ -125,6 +132,7 @@ namespace Asphalt_Jungle.Tests
         {
             using GameDriver d = new GameDriver();
             d.StartNewGame();
+            float firstSpeed = d.Car.getSpeed();
             d.Lay(18, Field.FieldType.ARROW_CROSSING, Field.FieldRotation.TOP, Field.BonusTypes.PLUS_250);
             d.Lay(11, Field.FieldType.ARROW_CROSSING, Field.FieldRotation.TOP, Field.BonusTypes.PLUS_250);
             d.Lay(4, Field.FieldType.ARROW_LEFTDOWN, Field.FieldRotation.TOP);
@@ -171,6 +179,13 @@ namespace Asphalt_Jungle.Tests
             d.CompleteLevel();
             Assert.Equal(3, d.Level.getNrOfPlayedLevels());
             Assert.True(d.Car.getSpeed() > speed);
+
+            // A new game starts on the first tier again.
+            d.Tap(Button.Start);
+            d.Tap(Button.Back);
+            d.Tap(Button.A, 2);
+            Assert.Equal(1, d.Level.getNrOfPlayedLevels());
+            Assert.Equal(firstSpeed, d.Car.getSpeed());
         }
 
         [Fact]
@@ -294,12 +309,21 @@ namespace Asphalt_Jungle.Tests
                 d.Tap(Button.Down, 3);
                 d.Tap(Button.A);
 
+                // The player chose no device, which the selector here never answers: what changes
+                // now waits to be saved, and must not be written over the next device's files.
+                object storageDevice = Get<object>(d.Game, "altaniaStorageDevice");
+                Put(storageDevice, "device", null);
+                Put(storageDevice, "selectorAnswered", true);
+                d.Tap(Button.A, 2);
+                d.Menu.testHighscore("Without Device", 60000, 3, 0);
+
                 // Another device's files: X must read them.
                 string settings = d.SavedFile("Asphalt Jungle Settings", "AsphaltJungleSettings.sav");
+                string highscores = d.SavedFile("Asphalt Jungle Highscores", "AsphaltJungleHighscores.sav");
                 File.WriteAllText(settings, File.ReadAllText(settings).Replace("<forceFeedBack>false", "<forceFeedBack>true"));
                 Highscore.HighscoreList other = new Highscore.HighscoreList();
                 other.list = new List<Highscore.HighscoreData> { new Highscore.HighscoreData { name = "Other Device", score = 7 } };
-                using (FileStream stream = File.Create(d.SavedFile("Asphalt Jungle Highscores", "AsphaltJungleHighscores.sav")))
+                using (FileStream stream = File.Create(highscores))
                 {
                     new System.Xml.Serialization.XmlSerializer(typeof(Highscore.HighscoreList)).Serialize(stream, other);
                 }
@@ -307,6 +331,12 @@ namespace Asphalt_Jungle.Tests
 
                 Assert.True(d.Settings.getForceFeedback());
                 Assert.Equal("Other Device", Assert.Single(Get<List<Highscore.HighscoreData>>(d.Highscore, "highscoreList")).name);
+
+                // Damaged files are closed again after the try to read them.
+                File.WriteAllText(settings, "damaged");
+                File.WriteAllText(highscores, "damaged");
+                d.Tap(Button.X);
+                Assert.Equal(0, OpenHandles(settings) + OpenHandles(highscores));
             }
             Directory.Delete(home, true);
         }
