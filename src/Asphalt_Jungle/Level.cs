@@ -648,9 +648,8 @@ namespace Asphalt_Jungle
             // points. For example, 1100 points gives a goal of 2350.
             levelGoal = fieldArray.getPoints() + levelGoalIncreaser;
 
-            // Cast 0 is the first DIFFICULTY value. Only that start gets the false layout, and
-            // only in levels 1 and 2.
-            if ((int)difficultyLevels.getStartingDifficulty() == 0 && activeLevelNr <= 2)
+            // Only an EASY start gets the false layout, and only in levels 1 and 2.
+            if (difficultyLevels.getStartingDifficulty() == DifficultyLevels.DIFFICULTY.EASY && activeLevelNr <= 2)
             {
                 fieldArray.nextLevel(false);
             }
