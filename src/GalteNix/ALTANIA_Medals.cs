@@ -275,7 +275,7 @@ namespace GalteNix
             }
 
             // Hard Time -> play more than 3 minutes in a level on hard or higher
-            if (medal_List[4].earned == false && levelTime >= 180000 && difficulty >= 2)
+            if (medal_List[4].earned == false && levelTime >= 180000 && difficulty >= (int)DifficultyLevels.DIFFICULTY.HARD)
             {
                 newMedalEarned(4, gameTime);
             }
@@ -288,7 +288,7 @@ namespace GalteNix
                     newMedalEarned(5, gameTime);
 
                 // Hard Jungle -> reach level 15 on at least hard
-                if (levelNr >= 15 && difficulty >= 2)
+                if (levelNr >= 15 && difficulty >= (int)DifficultyLevels.DIFFICULTY.HARD)
                 {
                     if (medal_List[6].earned == false)
                         newMedalEarned(6, gameTime);
