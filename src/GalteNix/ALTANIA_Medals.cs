@@ -186,8 +186,7 @@ namespace GalteNix
         /// </summary>
         public void loadMedal(int nr, bool b)
         {
-            Medal m = new Medal();
-            m = medal_List[nr];
+            Medal m = medal_List[nr];
             m.setEarned(b);
             medal_List[nr] = m;
         }
